@@ -113,6 +113,7 @@ public class GoogleAdScript : MonoBehaviour
 			if(bannerView != null){
 				// バナーを破棄
 				bannerView.Destroy();
+				bannerView = null;
 			}
 			interstitial.Show();
 			
