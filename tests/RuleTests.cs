@@ -23,6 +23,10 @@ public class RuleTests {
 		extra.InsertRange(melody.Count/2, new[] { 0, 0 });
 		play(extra);
 		Assert.Equal(2, Game.count("play clap_b"));
+		List<int> threeWrong = new List<int>(melody);
+		threeWrong[0] = threeWrong[1] = threeWrong[2] = 0;
+		play(threeWrong);
+		Assert.Equal(2, Game.count("play clap_b"));
 		play(new List<int>(new int[melody.Count]));
 		Assert.Equal(2, Game.count("play clap_b"));
 		Assert.Equal(0, Game.count("play clap_a"));

@@ -52,7 +52,7 @@ public class GameUtil : MonoBehaviour {
 				(GameObject)Instantiate(Resources.Load("Prefab/prefGU"));
 			s_Instance = obj.GetComponent<GameUtil>();
 			if( s_Instance == null ){
-				Debug.LogError("SoundManager getInstance() is null");
+				Debug.LogError("GameUtil getInstance() is null");
 			}
 		}
 		return s_Instance;
@@ -183,8 +183,8 @@ public class GameUtil : MonoBehaviour {
 
 	/**
 	 * フリック情報の取得.
-	 * @return フリック方向[0-2] / 1以上やったかどうかは要確認
-	 * 0:上 1:下 2:右 3:左 
+	 * @return フリック方向[0-3] / 1以上やったかどうかは要確認
+	 * 0:下 1:上 2:左 3:右
 	 * -1:まだ
 	 */
 	public static int moveTouchEventDir(int minDist){

@@ -730,7 +730,7 @@ public class p_main : MonoBehaviour {
 				}
 				if(matchCnt == anscount) break;
 			}
-			if(err < 4) {
+			if(err < 4 && matchCnt == anscount) {
 				delaySE = (err == 0) ? "clap_a" : "clap_b";
 				delayCnt = 0.5f;
 				lstIpt.Clear();
@@ -745,7 +745,7 @@ public class p_main : MonoBehaviour {
 	}
 
 	private void setFill(float alp, string layer="Dlg", float z=1) {
-		sprFill = new GameSprite("fill", layer, new Vector3(0, 0, 1));
+		sprFill = new GameSprite("fill", layer, new Vector3(0, 0, z));
 		sprFill.setScale(512, 192);
 		int col = 0;
 		sprFill.setColor(col);
