@@ -61,12 +61,12 @@ public class GameUtil : MonoBehaviour {
 	public static int fitX(){
 		float w = Screen.width;
 		float h = Screen.height;
-		float s = 768f / h; //最大化したと歌の倍率
-		return (int)(((w * s) - 1024) / 2);
+		float s = GameDefs.SCR_H / h; //最大化したと歌の倍率
+		return (int)(((w * s) - GameDefs.SCR_W) / 2);
 	}
 	
 	public static int fitW(){
-		return 1024 + fitX() * 2;
+		return GameDefs.SCR_W + fitX() * 2;
 	}
 
 	//----------------------------

@@ -274,10 +274,10 @@ public class p_main : MonoBehaviour {
 		
 		private void chkPiano(int chkX, int chkY) {
 			for(int i=0; i<KEY_NUM; i++) {
-				if(lastKey == i && !GameUtil.isTouchEvent(1)) continue;
+				if(lastKey == i && !GameUtil.isTouchEvent(GameUtil.TOUCH_BEGAN)) continue;
 				int x = POS_KEY_X[i];
 				int y = POS_KEY_Y[i];
-				int w = (y == KB_BLK_Y) ? KB_BLK_W : 72;
+				int w = (y == KB_BLK_Y) ? KB_BLK_W : KB_NML_W;
 				int h = (y == KB_BLK_Y) ? KB_BLK_H : KB_NML_H;
 				x += w;
 				x -= 512;
@@ -611,8 +611,8 @@ public class p_main : MonoBehaviour {
 							int h = Sprites[i].getHeight();
 							int x = (int)(Sprites[i].getPosX());
 							int y = (int)(Sprites[i].getPosY()) + h/2;
-							if(GameUtil.isTouchEventCenter(2, x, y, w, h)) {
-								if(m_touchSE[i] != "key00p" && !GameUtil.isTouchEvent(1)) {
+							if(GameUtil.isTouchEventCenter(GameUtil.TOUCH_PRESS, x, y, w, h)) {
+								if(m_touchSE[i] != "key00p" && !GameUtil.isTouchEvent(GameUtil.TOUCH_BEGAN)) {
 									// not keyboard, still scaling
 									continue;
 								}
@@ -632,12 +632,12 @@ public class p_main : MonoBehaviour {
 						if(m_touchId != -1 && m_touchSE[m_touchId] != "key00p") {
 							float[] arr1 = {1,1.2f,0.8f,1};
 							float[] arr2 = {1,0.8f,1.2f,1};
-							float rate = m_touchCnt/(1f/3);
+							float rate = m_touchCnt/GameDefs.TIME_TOUCHANM;
 							float sX = touchScale(arr1, rate);
 							float sY = touchScale(arr2, rate);
 							Sprites[m_touchId].setScale(sX, sY);
 							m_touchCnt += Time.deltaTime;
-							if(m_touchCnt > 1f/3) {
+							if(m_touchCnt > GameDefs.TIME_TOUCHANM) {
 								Sprites[m_touchId].setScale(1,1);
 								m_touchId = -1;
 							}
@@ -646,8 +646,8 @@ public class p_main : MonoBehaviour {
 						if(!isUseBtn && !p_main.btnLock && p_main.useBtn == -1) {	// use TouchEvent
 							int WID = 100;
 							int dir = GameUtil.moveTouchEventDir(WID);
-							if((dir == 3 && CurrentIndex > 0) || (dir == 2 && CurrentIndex < TBL_PAGENAME.Length-1)) {
-								p_main.useBtn = (dir == 3) ? 0 : 1;;
+							if((dir == GameDefs.DIR_R && CurrentIndex > 0) || (dir == GameDefs.DIR_L && CurrentIndex < TBL_PAGENAME.Length-1)) {
+								p_main.useBtn = (dir == GameDefs.DIR_R) ? BTN_L : BTN_R;
 								GameUtil.playSE("se_turn_over");
 								GameUtil.moveEventTicket = false;
 								p_main.c_updateCnt = 0;
@@ -713,7 +713,7 @@ public class p_main : MonoBehaviour {
 			}
 			if(err < 3) {
 				delaySE = (err == 0) ? "clap_a" : "clap_b";
-				delayCnt = 0.5f;
+				delayCnt = GameDefs.TIME_DERAYSE;
 				lstIpt.Clear();
 				return;
 			}
@@ -732,7 +732,7 @@ public class p_main : MonoBehaviour {
 			}
 			if(err < 4 && matchCnt == anscount) {
 				delaySE = (err == 0) ? "clap_a" : "clap_b";
-				delayCnt = 0.5f;
+				delayCnt = GameDefs.TIME_DERAYSE;
 				lstIpt.Clear();
 				return;
 			}
@@ -779,14 +779,14 @@ public class p_main : MonoBehaviour {
 		TBL_BTNPOS[0,0] -= (GameUtil.fitX()*6)/10;
 		TBL_BTNPOS[1,0] += (GameUtil.fitX()*6)/10;
 		GameUtil.initSND(GameDefs.SNDLIST_ALL);
-		for(int i=0; i<100; i++) {
+		for(int i=0; i<GameDefs.SAVEDATA_LEN; i++) {
 			GameUtil.setRecord(i, 0);
 		}
 		GameUtil.setRecord(0, 1);	// pagenum
 		if(Application.systemLanguage == SystemLanguage.Japanese) {
-			GameUtil.setRecord(2, 0);	// English/Japanese
+			GameUtil.setRecord(GameDefs.DATA_LANG, 0);	// English/Japanese
 		} else {
-			GameUtil.setRecord(2, 1);	// English
+			GameUtil.setRecord(GameDefs.DATA_LANG, 1);	// English
 		}
 		init_title();
 	}
@@ -821,7 +821,7 @@ public class p_main : MonoBehaviour {
 			}
 		}
 		bool isSprite = (!btnLock);
-		int color = (isSprite) ? 0xffffff : 0x808080;
+		int color = (isSprite) ? 0xffffff : GameDefs.COL_DISABLE;
 		
 		float osc = 8f*Mathf.Sin(Time.time*4f);
 		btn[0].setPosXY(TBL_BTNPOS[0,0] - osc, TBL_BTNPOS[0,1]);
@@ -854,7 +854,7 @@ public class p_main : MonoBehaviour {
 						init_dlgHelp(0);
 						break;
 					case BTN_LANG:
-						GameUtil.swichFlgRecord(2);
+						GameUtil.swichFlgRecord(GameDefs.DATA_LANG);
 						// re-draw pages
 						for(int i=0; i<BTN_NUM; i++) {
 							btn[i].setSprite(TBL_BTNNAME[i]);
@@ -883,7 +883,7 @@ public class p_main : MonoBehaviour {
 			int x = (int)btn[i].getPosX();
 			int y = (int)btn[i].getPosY();
 			float dist = BTN_DIST;
-			if(useBtn == -1 && GameUtil.isTouchEventDist(3, x, y, dist)) {
+			if(useBtn == -1 && GameUtil.isTouchEventDist(GameUtil.TOUCH_END, x, y, dist)) {
 				switch(i) {
 						case BTN_MORE:
 							GameUtil.playSE("se_hmmark");
@@ -901,7 +901,7 @@ public class p_main : MonoBehaviour {
 				c_updateCnt = 0;
 				useBtn = i;
 				return true;
-			} else if(GameUtil.isTouchEventDist(2, x, y, dist)) {
+			} else if(GameUtil.isTouchEventDist(GameUtil.TOUCH_PRESS, x, y, dist)) {
 				btn[i].setScale(1.2f);
 			} else {
 				btn[i].setScaleGo2One(Time.deltaTime);
@@ -936,7 +936,7 @@ public class p_main : MonoBehaviour {
 		// PageChange
 		Page p = lstPage[0];
 		p.update();
-		if(p.m_state == 3) {
+		if(p.m_state == PS_OUTS) {
 			lstPage.Remove(p);
 			p = null;
 			p = lstPage[0];
@@ -997,7 +997,7 @@ public class p_main : MonoBehaviour {
 		askBtn[1] = new GameSprite(TBL_ASK_BTN_NAME[1,0], "Ask", new Vector3(-x, y, -1));
 		askImg = new GameSprite[3];
 		askImg[0] = new GameSprite("fill", "Ask", new Vector3(0, 0, 1));
-		askImg[0].setAlpha(0.7f);
+		askImg[0].setAlpha(GameDefs.ALP_FILL);
 		askImg[0].setColor(0);
 		askImg[0].setScale(512, 192);
 		askImg[1] = new GameSprite("wnd_main", "Ask");
@@ -1012,7 +1012,7 @@ public class p_main : MonoBehaviour {
 			int y = (int)askBtn[j].getPosY();
 			int w = 130;
 			int h = 70;
-			if(GameUtil.isTouchEventCenter(3, x, y, w, h)) {
+			if(GameUtil.isTouchEventCenter(GameUtil.TOUCH_END, x, y, w, h)) {
 				switch(j) {
 						case 0:
 							 GameUtil.playSE("se_button");
@@ -1023,7 +1023,7 @@ public class p_main : MonoBehaviour {
 				}
 				destroy_ask();
 				return true;
-			} else if(GameUtil.isTouchEventCenter(2, x, y, w, h)) {
+			} else if(GameUtil.isTouchEventCenter(GameUtil.TOUCH_PRESS, x, y, w, h)) {
 				askBtn[j].setSprite(TBL_ASK_BTN_NAME[j,1]);
 			} else {
 				askBtn[j].setSprite(TBL_ASK_BTN_NAME[j,0]);
@@ -1066,7 +1066,7 @@ public class p_main : MonoBehaviour {
 		dlgImg[1] = new GameSprite("fill", "Dlg").setPosZ(1);
 		dlgImg[1].setScale(512, 192);
 		dlgImg[1].setColor(0);
-		dlgImg[1].setAlpha(0.7f);
+		dlgImg[1].setAlpha(GameDefs.ALP_FILL);
 		dlgBtn = new GameSprite[2];
 		for(int i=0; i<dlgBtn.Length; i++) {
 			float x = TBL_HELP_BTN_POS[i,0] + (GameUtil.fitX()*6)/10;
@@ -1098,7 +1098,7 @@ public class p_main : MonoBehaviour {
 			int x = (int)dlgBtn[j].getPosX();
 			int y = (int)dlgBtn[j].getPosY();
 			float dist = BTN_DIST;
-			if(useDlgBtn == -1 && GameUtil.isTouchEventDist(3, x, y, dist)) {
+			if(useDlgBtn == -1 && GameUtil.isTouchEventDist(GameUtil.TOUCH_END, x, y, dist)) {
 				switch(j) {
 						case 0:
 							GameUtil.playSE("se_button");
@@ -1110,7 +1110,7 @@ public class p_main : MonoBehaviour {
 				c_updateCnt = 0;
 				useDlgBtn = j;
 				return;
-			} else if(GameUtil.isTouchEventDist(2, x, y, dist)) {
+			} else if(GameUtil.isTouchEventDist(GameUtil.TOUCH_PRESS, x, y, dist)) {
 				dlgBtn[j].setScale(1.2f);
 			} else {
 				dlgBtn[j].setScaleGo2One(Time.deltaTime);
