@@ -86,7 +86,7 @@ public class GameUtil : MonoBehaviour {
 
 
 		//initialize the random seed
-		int tmp = rnd(100);
+		rnd(100);
 	}
 
 	public void Update(){
@@ -178,7 +178,7 @@ public class GameUtil : MonoBehaviour {
 
 	public static bool isTouchEventDist(int eventType,Vector2 pos, float dist){
 		return isTouchEvent(eventType) &&
-				Vector2.Distance(new Vector2(touchPos.x,touchPos.y), pos) <= dist; 
+				Vector2.Distance(touchPos, pos) <= dist; 
 	}
 
 	/**
@@ -272,7 +272,7 @@ public class GameUtil : MonoBehaviour {
 
 	public static float nowSecF(){
 		System.DateTime time = System.DateTime.Now;
-		return (float)(time.Ticks / 10000000L);
+		return time.Ticks / 10000000L;
 
 	}
 

@@ -262,7 +262,7 @@ public class p_main : MonoBehaviour {
 					int w = (y == KB_BLK_Y) ? KB_BLK_W : KB_NML_S;
 					int h = (y == KB_BLK_Y) ? KB_BLK_H : KB_NML_H;
 					x += w/2;
-					y += h-0;
+					y += h;
 					x -= 512;
 					y = 384-y;
 					texName = TBL_KEYNAME[i];
@@ -310,9 +310,8 @@ public class p_main : MonoBehaviour {
 			setGuide(scoreY, x, y);
 		}
 		private void setGuide(int scoreY, float x, float y) {
-			int upper = scoreY;
 			string layer = (m_state == PS_BACK) ? "PageB" : "PageF";
-			string texName = "j_guide"+upper/10+""+upper%10;
+			string texName = "j_guide"+scoreY/10+""+scoreY%10;
 			
 			y = (y > START_Y) ? START_Y+OFFSET_Y_23+GUIDE_DRAW_OFFY : START_Y+GUIDE_DRAW_OFFY;
 			x -= 512;
@@ -584,12 +583,12 @@ public class p_main : MonoBehaviour {
 		private float touchScale(float[] ary, float rate) {
 			if(rate <= 0 || rate >= 1) return 1;
 			float transRate = 1f/(ary.Length-1);
-			if(transRate*(0+1) > rate) {
+			if(transRate > rate) {
 				return ary[0] + (ary[1] - ary[0])*rate/transRate;
-			} else if(transRate*(1+1) > rate) {
-				rate -= transRate*1;
+			} else if(transRate*2 > rate) {
+				rate -= transRate;
 				return ary[1] + (ary[2] - ary[1])*rate/transRate;
-			} else if(transRate*(2+1) > rate) {
+			} else if(transRate*3 > rate) {
 				rate -= transRate*2;
 				return ary[2] + (ary[3] - ary[2])*rate/transRate;
 			} else {
@@ -747,8 +746,7 @@ public class p_main : MonoBehaviour {
 	private void setFill(float alp, string layer="Dlg", float z=1) {
 		sprFill = new GameSprite("fill", layer, new Vector3(0, 0, z));
 		sprFill.setScale(512, 192);
-		int col = 0;
-		sprFill.setColor(col);
+		sprFill.setColor(0);
 		sprFill.setAlpha(alp);
 	}
 	
@@ -820,8 +818,8 @@ public class p_main : MonoBehaviour {
 				btn[i] = new GameSprite(TBL_BTNNAME[i], "UI").setPosXY(TBL_BTNPOS[i,0], TBL_BTNPOS[i,1]);
 			}
 		}
-		bool isSprite = (!btnLock);
-		int color = (isSprite) ? 0xffffff : GameDefs.COL_DISABLE;
+		bool isEnabled = (!btnLock);
+		int color = (isEnabled) ? 0xffffff : GameDefs.COL_DISABLE;
 		
 		float osc = 8f*Mathf.Sin(Time.time*4f);
 		btn[0].setPosXY(TBL_BTNPOS[0,0] - osc, TBL_BTNPOS[0,1]);
@@ -879,11 +877,10 @@ public class p_main : MonoBehaviour {
 			}
 			btn[i].setActive(active && !btnLock);
 			btn[i].setColor(color);
-			if(!isSprite || !active) continue;
+			if(!isEnabled || !active) continue;
 			int x = (int)btn[i].getPosX();
 			int y = (int)btn[i].getPosY();
-			float dist = BTN_DIST;
-			if(useBtn == -1 && GameUtil.isTouchEventDist(GameUtil.TOUCH_END, x, y, dist)) {
+			if(useBtn == -1 && GameUtil.isTouchEventDist(GameUtil.TOUCH_END, x, y, BTN_DIST)) {
 				switch(i) {
 						case BTN_MORE:
 							GameUtil.playSE("se_hmmark");
@@ -901,7 +898,7 @@ public class p_main : MonoBehaviour {
 				c_updateCnt = 0;
 				useBtn = i;
 				return true;
-			} else if(GameUtil.isTouchEventDist(GameUtil.TOUCH_PRESS, x, y, dist)) {
+			} else if(GameUtil.isTouchEventDist(GameUtil.TOUCH_PRESS, x, y, BTN_DIST)) {
 				btn[i].setScale(1.2f);
 			} else {
 				btn[i].setScaleGo2One(Time.deltaTime);
@@ -938,7 +935,6 @@ public class p_main : MonoBehaviour {
 		p.update();
 		if(p.m_state == PS_OUTS) {
 			lstPage.Remove(p);
-			p = null;
 			p = lstPage[0];
 			p.setFrnt();
 			btnLock = false;
@@ -1006,7 +1002,7 @@ public class p_main : MonoBehaviour {
 
 	private bool update_ask() {
 		if(askTyp == -1) return false;
-		for(int i=askBtn.Length, j=0; j<i; j++) {
+		for(int j=0; j<askBtn.Length; j++) {
 			if(askBtn[j] == null) continue;
 			int x = (int)askBtn[j].getPosX();
 			int y = (int)askBtn[j].getPosY();
@@ -1090,15 +1086,14 @@ public class p_main : MonoBehaviour {
 			}
 			useDlgBtn = -1;
 		}
-		for(int i=dlgBtn.Length, j=0; j<i; j++) {
+		for(int j=0; j<dlgBtn.Length; j++) {
 			if(dlgBtn[j] == null) continue;
 			bool active = (j == helpPage);
 			dlgBtn[j].setActive(active);
 			if(!active) continue;
 			int x = (int)dlgBtn[j].getPosX();
 			int y = (int)dlgBtn[j].getPosY();
-			float dist = BTN_DIST;
-			if(useDlgBtn == -1 && GameUtil.isTouchEventDist(GameUtil.TOUCH_END, x, y, dist)) {
+			if(useDlgBtn == -1 && GameUtil.isTouchEventDist(GameUtil.TOUCH_END, x, y, BTN_DIST)) {
 				switch(j) {
 						case 0:
 							GameUtil.playSE("se_button");
@@ -1110,7 +1105,7 @@ public class p_main : MonoBehaviour {
 				c_updateCnt = 0;
 				useDlgBtn = j;
 				return;
-			} else if(GameUtil.isTouchEventDist(GameUtil.TOUCH_PRESS, x, y, dist)) {
+			} else if(GameUtil.isTouchEventDist(GameUtil.TOUCH_PRESS, x, y, BTN_DIST)) {
 				dlgBtn[j].setScale(1.2f);
 			} else {
 				dlgBtn[j].setScaleGo2One(Time.deltaTime);
