@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/** One short test a job (J1..J16 of DESIGN.md), through the scenes as the player joins them. */
+/** One short test a job, through the scenes as the player joins them. */
 public class JobTests {
 
 	[Fact]
